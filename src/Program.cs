@@ -32,7 +32,7 @@ namespace RtoCSharp
             NumericVector df = engine.CreateNumericVector(new double[] { 10 });
             // Editable Path
             // Where you are holding your R Code
-            string getPath = "C:/Users/R Code";
+            string getPath = AppContext.BaseDirectory.Replace('\\', '/') + "R";
             // All three calls below run in the one shared R session created above.
             clsRtoCS NewPortfolio = new clsRtoCS();
 

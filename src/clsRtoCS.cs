@@ -61,8 +61,6 @@ namespace RtoCSharp
 
             engine.Evaluate(CreditMetricsScript); 
 
-            engine.Dispose();
-
             // The arguments are positional, so their order must follow the cm.CVaR signature
             // rather than the order of the SetSymbol calls.
             NumericMatrix ListValuesfromCreditMetrics =
@@ -83,8 +81,6 @@ namespace RtoCSharp
             engine.Evaluate(PortfolioScript);
 
             DataFrame Portfolio = engine.Evaluate("GenerateRandomPortfolio()").AsDataFrame();
-
-            engine.Dispose();
 
             return Portfolio;
         }
@@ -107,8 +103,6 @@ namespace RtoCSharp
 
         // The ratings in this matrix are the ones BorrowerRatings must match later.
         NumericMatrix CTMC_Matrix = engine.Evaluate("ContinuousTimeMarkovChain(getPortfolio)").AsNumericMatrix();
-
-        engine.Dispose();
 
         return CTMC_Matrix;
     }
