@@ -17,4 +17,26 @@ public class Jobs
         engine.Initialize();
         return engine;
     }
+
+    [Fact]
+    public void RandomPortfolioHasJoinedSpellsOnTheRatingScale()
+    {
+        REngine engine = R();
+        engine.SetSymbol("p", new clsRtoCS().RandomPortfolio(RPath));
+        engine.Evaluate(@"stopifnot(identical(names(p), c('ID', 'Rating', 'Start', 'End')),
+            identical(levels(p$Rating), c('A1', 'A2', 'A3', 'B1', 'B2', 'B3', 'C', 'D')),
+            all(sapply(split(p, p$ID), function(b) b$Start[1] == 0 && all(b$Start[-1] == head(b$End, -1)) && tail(b$End, 1) == 5)))");
+    }
+
+    [Fact]
+    public void TransitionMatrixOfAKnownHistory()
+    {
+        REngine engine = R();
+        // One borrower, rows out of order: A1 for 2 years, then A2 for 3.
+        DataFrame portfolio = engine.Evaluate(@"data.frame(ID = 1, Start = c(2, 0), End = c(5, 2),
+            Rating = factor(c('A2', 'A1'), levels = c('A1', 'A2', 'A3', 'B1', 'B2', 'B3', 'C', 'D')))").AsDataFrame();
+        engine.SetSymbol("m", new clsRtoCS().getTransitionMatrix(portfolio, RPath));
+        engine.Evaluate(@"stopifnot(all.equal(m['A1', ], c(A1 = exp(-1/2), A2 = 1 - exp(-1/2), A3 = 0, B1 = 0, B2 = 0, B3 = 0, C = 0, D = 0)),
+            m['A2', 'A2'] == 1, m['D', 'D'] == 1, all.equal(unname(rowSums(m)), rep(1, 8)))");
+    }
 }
