@@ -14,8 +14,8 @@ namespace RtoCSharp
             REngine engine = REngine.GetInstance();
             engine.Initialize();
 
-            NumericVector simNumber = engine.CreateNumericVector(new double[] { 3 });
-            NumericVector exposureCount = engine.CreateNumericVector(new double[] { 10 });
+            NumericVector simNumber = engine.CreateNumericVector(new double[] { 10 });
+            NumericVector exposureCount = engine.CreateNumericVector(new double[] { 3 });
             NumericVector riskLessRate = engine.CreateNumericVector(new double[] { .03 });
             // There are three exposures here, so BorrowerRatings needs three entries and rho must
             // be 3x3 in the same order.

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using RDotNet;
 using RtoCSharp;
 using Xunit;
@@ -38,5 +39,35 @@ public class Jobs
         engine.SetSymbol("m", new clsRtoCS().getTransitionMatrix(portfolio, RPath));
         engine.Evaluate(@"stopifnot(all.equal(m['A1', ], c(A1 = exp(-1/2), A2 = 1 - exp(-1/2), A3 = 0, B1 = 0, B2 = 0, B3 = 0, C = 0, D = 0)),
             m['A2', 'A2'] == 1, m['D', 'D'] == 1, all.equal(unname(rowSums(m)), rep(1, 8)))");
+    }
+
+    // A copula keeps the exposure's own default probability (.05): the VaR is its default loss
+    // beyond it and 0 within it. A small df tells Student thresholds from normal ones.
+    [Theory]
+    [InlineData("Gaussian")]
+    [InlineData("Student")]
+    public void CreditVaROfOneExposure(string copula)
+    {
+        REngine engine = R();
+        NumericMatrix M = engine.Evaluate("matrix(c(.95, 0, .05, 1), 2, dimnames = list(c('A', 'D'), c('A', 'D')))").AsNumericMatrix();
+        Func<double, NumericVector> v = x => engine.CreateNumericVector(new[] { x });
+        foreach (var (alpha, loss) in new[] { (.99, "42.75"), (.92, "0") })
+        {
+            engine.SetSymbol("VaR", new clsRtoCS().runCreditMetrics(M, v(1), v(2000), v(0), v(100), v(.45), v(0),
+                engine.CreateCharacterVector(new[] { "A" }), v(alpha), engine.CreateNumericMatrix(new double[,] { { 1 } }),
+                engine.CreateCharacterVector(new[] { copula }), v(2), RPath));
+            engine.Evaluate("stopifnot(all.equal(c(VaR), " + loss + "))");
+        }
+    }
+
+    [Fact]
+    public void ProgramPrintsTheCreditVaR()
+    {
+        using Process program = Process.Start(new ProcessStartInfo("dotnet", "RtoCSharp.dll")
+            { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardOutput = true });
+        string output = program.StandardOutput.ReadToEnd();
+        program.WaitForExit();
+        Assert.Equal(0, program.ExitCode);
+        Assert.Matches(@"\[1,\] +-?\d", output);
     }
 }
