@@ -30,7 +30,7 @@ namespace RDotNet
     public class REngine : IDisposable
     {
         static readonly REngine instance = new REngine();
-        bool started;
+        bool started, ended;
 
         public static REngine GetInstance() => instance;
 
@@ -59,7 +59,11 @@ namespace RDotNet
 
         public SymbolicExpression Evaluate(string code) => Evaluate<SymbolicExpression>(code);
 
-        public void Dispose() => Rf_endEmbeddedR(0);
+        public void Dispose()
+        {
+            ended = true;
+            Rf_endEmbeddedR(0);
+        }
 
         static string Number(double value) => value.ToString("R", CultureInfo.InvariantCulture);
 
@@ -72,6 +76,7 @@ namespace RDotNet
         // Parses the code and evaluates it in the global environment; returns the last value.
         T Evaluate<T>(string code) where T : SymbolicExpression, new()
         {
+            if (ended) throw new ObjectDisposedException(nameof(REngine), "R has ended and cannot run again");
             IntPtr exprs = Rf_protect(R_ParseVector(Rf_protect(Rf_mkString(code)), -1, out int status, Sexp("R_NilValue")));
             try
             {
