@@ -7,7 +7,7 @@ using Xunit;
 // One R per process: the tests share it and must not run in parallel.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class Jobs
+public class RtoCSharpTests
 {
     static readonly string RPath = AppContext.BaseDirectory.Replace('\\', '/') + "R";
 
